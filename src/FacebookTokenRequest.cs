@@ -1,0 +1,49 @@
+namespace BackOfficeSDK
+{
+    /// <summary>
+    /// Callback handed to the overlay listener, which performs the Facebook login and reports back
+    /// through one of these methods.
+    /// </summary>
+    internal class FacebookTokenPromise : Promise<ISocialTokenResponse>, IFacebookTokenCallback
+    {
+        public void SendToken(string token)
+        {
+            var response = SocialTokenResponse.CreateSuccessfulResponse(token);
+            Resolve(response);
+        }
+
+        public void SendCancelled()
+        {
+            var response = SocialTokenResponse.CreateCanceledResponse();
+            Resolve(response);
+        }
+
+        public void SendError()
+        {
+            // Every Facebook error is reported as a network error.
+            var response = SocialTokenResponse.CreateNetworkErrorResponse();
+            Resolve(response);
+        }
+    }
+
+    internal class FacebookTokenRequest
+    {
+        private readonly IDorberoIdOverlayListener _overlayListener;
+        
+        public FacebookTokenRequest(IDorberoIdOverlayListener overlayListener)
+        {
+            _overlayListener = overlayListener;
+        }       
+
+        /// <summary>
+        /// The promise is returned after the listener call, so a listener that answers
+        /// synchronously resolves it before the caller attaches handlers.
+        /// </summary>
+        public FacebookTokenPromise Send()
+        {
+            var promise = new FacebookTokenPromise();
+            _overlayListener.OnFacebookLoginRequired(promise);
+            return promise;
+        }
+    }
+}

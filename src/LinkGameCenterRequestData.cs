@@ -1,0 +1,22 @@
+using Newtonsoft.Json;
+
+namespace BackOfficeSDK
+{
+    /// <summary>
+    /// Body of the Game Center link request; "pid" is omitted when null.
+    /// </summary>
+    internal class LinkGameCenterRequestData
+    {
+        [JsonProperty(PropertyName = "tk")]
+        public string token;
+
+        [JsonProperty(PropertyName = "name")]
+        public string displayName;
+
+        [JsonProperty(PropertyName = "tid")]
+        public GameCenterSignature teamPlayerSignature;
+
+        [JsonProperty(PropertyName = "pid", DefaultValueHandling = DefaultValueHandling.Ignore)]
+        public GameCenterSignature playerSignatureDeprecated;
+    }
+}

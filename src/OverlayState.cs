@@ -1,0 +1,60 @@
+namespace BackOfficeSDK
+{
+    internal abstract class OverlayState : IOverlayState
+    {
+        protected OverlayController _overlay;
+
+        protected Promise _exitPromise = new Promise();
+
+
+        public virtual void OnEnterState(OverlayController overlay)
+        {
+            _overlay = overlay;
+        }
+
+        public virtual void OnExitState()
+        {
+            _exitPromise.Resolve();
+        }
+
+        public IPromise GetExitPromise()
+        {
+            return _exitPromise;
+        }
+
+
+        protected void ProcessExpiredTokenCase()
+        {
+            _overlay.whaleapIdService.RemoveAccount();
+            TransitionToNotRegisteredState();
+        }
+
+        protected void TransitionToNotRegisteredState()
+        {
+            if (_overlay.IsAccountSelectionScreenAvailable())
+            {
+                IOverlayState state = new AccountSelectionWindowState();
+                _overlay.Transition(state);
+            }
+            else
+            {
+                TransitionToLoginState();
+            }
+        }
+
+        protected void TransitionToLoginState()
+        {
+            if (_overlay.ShouldLoginScreenBeSplitted())
+            {
+                IOverlayState state = new EmailOrFacebookWindowState();
+                _overlay.Transition(state);
+            }
+            else
+            {
+                IOverlayState state = new LoginWithEmailWindowState(null, null);
+                _overlay.Transition(state);
+            }
+        }
+
+    }
+}

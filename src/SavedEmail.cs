@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace BackOfficeSDK
+{
+    [JsonObject(MemberSerialization.OptIn)]
+    internal class SavedEmail
+    {
+        [JsonProperty(PropertyName = "email")]
+        public string email;
+
+        [JsonProperty(PropertyName = "tk")]
+        public string token;
+    }
+}
