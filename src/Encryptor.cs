@@ -57,7 +57,12 @@ namespace BackOfficeSDK
                         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                         {
                             plainTextBytes = new byte[encryptedBytes.Length];
-                            decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                            decryptedByteCount = 0;
+                            int read;
+                            while ((read = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+                            {
+                                decryptedByteCount += read;
+                            }
                         }
                     }
                 }

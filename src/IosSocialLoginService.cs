@@ -27,6 +27,8 @@ namespace BackOfficeSDK
                 list.Add(new GoogleLoginServiceController(overlay, googleSignInService));
             }
 
+            list.Add(new GameCenterLoginServiceController(overlay, new GameCenterLoginService()));
+
             return list;
         }
     }

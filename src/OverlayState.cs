@@ -25,7 +25,7 @@ namespace BackOfficeSDK
 
         protected void ProcessExpiredTokenCase()
         {
-            _overlay.whaleapIdService.RemoveAccount();
+            _overlay.elrerioIdService.RemoveAccount();
             TransitionToNotRegisteredState();
         }
 

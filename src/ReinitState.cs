@@ -30,7 +30,7 @@ namespace BackOfficeSDK
 
         private void ReInit()
         {
-            IServerRequest<InitResponseData> req = _overlay.whaleapIdService.Server.Init(true);
+            IServerRequest<InitResponseData> req = _overlay.elrerioIdService.Server.Init(true);
             IPromise<ServerResponse<InitResponseData>> promise = _overlay.CreateServerRequestControllerNonCancelable(req).ResultPromise;
             promise.Done(OnInit);
         }
@@ -49,7 +49,7 @@ namespace BackOfficeSDK
                 }
                 else
                 {
-                    _overlay.whaleapIdService.UpdateGuestAccount(response.data.id, response.data.token);
+                    _overlay.elrerioIdService.UpdateGuestAccount(response.data.id, response.data.token);
                 }
                 _overlay.Close();
             }

@@ -18,7 +18,7 @@ namespace BackOfficeSDK
         {
             base.OnEnterState(overlay);
 
-            _internalAccount = overlay.whaleapIdService.Account.internalAccount;
+            _internalAccount = overlay.elrerioIdService.Account.internalAccount;
             if (_internalAccount.links == null)
             {
                 _internalAccount.links = new List<UserServiceData>();
@@ -31,7 +31,7 @@ namespace BackOfficeSDK
                 _window.LinkServiceButtonClickEvent += OnLinkServiceButtonClick;
                 _window.UnlinkServiceButtonClickEvent += OnUnlinkServiceButtonClick;
 
-                var myApp = _internalAccount.applications.FirstOrDefault(a => a.id == _overlay.whaleapIdService.ApplicationId);
+                var myApp = _internalAccount.applications.FirstOrDefault(a => a.id == _overlay.elrerioIdService.ApplicationId);
                 _window.UpdateMyApp(myApp);
                 _window.UpdateServices(_internalAccount.links, _overlay.GetSupportedLoginServices());
             });
@@ -70,7 +70,7 @@ namespace BackOfficeSDK
         {
             if (IsBusy) return;
 
-            _overlay.whaleapIdService.analyticsService.OnLinkClickAction(serviceType);
+            _overlay.elrerioIdService.analyticsService.OnLinkClickAction(serviceType);
 
             OnStartServiceLink(serviceType);
 
@@ -81,7 +81,7 @@ namespace BackOfficeSDK
 
         private void OnLinkTokenReceived(string serviceType, ISocialTokenResponse socialTokenResesponse)
         {
-            if (socialTokenResesponse.GetStatus() == SigninStatus.Success)
+            if (socialTokenResesponse.GetStatus() == SocialTokenResponseStatus.Success)
             {
                 ILoginServiceController loginServiceController = _overlay.GetLoginServiceControllerByType(serviceType);
                 var req = loginServiceController.LinkService(socialTokenResesponse.GetToken());
@@ -93,15 +93,15 @@ namespace BackOfficeSDK
             else
             {
                 OnFinishServiceLink(serviceType);
-                _overlay.whaleapIdService.analyticsService.OnLinkCompleted(serviceType, false);
+                _overlay.elrerioIdService.analyticsService.OnLinkCompleted(serviceType, false);
             }
-            socialTokenResesponse.Track(_overlay.whaleapIdService.analyticsService, "link", serviceType);
+            socialTokenResesponse.Track(_overlay.elrerioIdService.analyticsService, "link", serviceType);
         }
 
         private void OnLinkServiceRequestCompleted(string serviceType, ServerResponse<UserServiceData> response)
         {
             OnFinishServiceLink(serviceType);
-            _overlay.whaleapIdService.analyticsService.OnLinkCompleted(serviceType, !response.isError);
+            _overlay.elrerioIdService.analyticsService.OnLinkCompleted(serviceType, !response.isError);
 
             if (response.IsTokenExpiredError())
             {
@@ -110,7 +110,7 @@ namespace BackOfficeSDK
             else if (!response.isError)
             {
                 _internalAccount.links.Add(response.data);
-                _overlay.whaleapIdService.SaveAccountToLocalStorage();
+                _overlay.elrerioIdService.SaveAccountToLocalStorage();
                 _window.AddService(response.data);
             }
         }
@@ -120,7 +120,7 @@ namespace BackOfficeSDK
             if (IsBusy) return;
             if (service == null) return;
 
-            _overlay.whaleapIdService.analyticsService.OnUnlinkClickAction(service.type);
+            _overlay.elrerioIdService.analyticsService.OnUnlinkClickAction(service.type);
 
             OnStartServiceUnlink(service);
 
@@ -134,7 +134,7 @@ namespace BackOfficeSDK
         private void OnUnlinkServiceRequestCompleted(UserServiceData service, ServerResponse<object> response)
         {
             OnFinishServiceUnlink(service);
-            _overlay.whaleapIdService.analyticsService.OnUnlinkCompleted(service.type, !response.isError);
+            _overlay.elrerioIdService.analyticsService.OnUnlinkCompleted(service.type, !response.isError);
             if (response.IsTokenExpiredError())
             {
                 ProcessExpiredTokenCase();
@@ -142,7 +142,7 @@ namespace BackOfficeSDK
             else if (!response.isError)
             {
                 _internalAccount.links.RemoveAll(x => x == service);
-                _overlay.whaleapIdService.SaveAccountToLocalStorage();
+                _overlay.elrerioIdService.SaveAccountToLocalStorage();
                 _window.RemoveService(service);
                 ILoginServiceController loginServiceCtl = _overlay.GetLoginServiceControllerByType(service.type);
                 loginServiceCtl.SignOut();

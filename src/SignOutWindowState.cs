@@ -13,7 +13,7 @@ namespace BackOfficeSDK
         {
             base.OnEnterState(overlay);
 
-            _email = _overlay.whaleapIdService.Account.internalAccount.email;
+            _email = _overlay.elrerioIdService.Account.internalAccount.email;
 
             _overlay.CurrentWindowManager.LoadWindow<ISignOutWindow>("SignOut").Done((window) =>
             {
@@ -64,9 +64,9 @@ namespace BackOfficeSDK
 
         private void RememberCurrentAccount()
         {
-            var email = _overlay.whaleapIdService.Account.internalAccount.email;
-            var token = _overlay.whaleapIdService.Account.Token;
-            _overlay.whaleapIdService.LocalStorage.AddSavedEmail(email, token);
+            var email = _overlay.elrerioIdService.Account.internalAccount.email;
+            var token = _overlay.elrerioIdService.Account.Token;
+            _overlay.elrerioIdService.LocalStorage.AddSavedEmail(email, token);
         }
     }
 }

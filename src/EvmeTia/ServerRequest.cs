@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Networking;
 using System.Text;
+using BackOfficeSDK;
 
 namespace EvmeTia
 {
@@ -117,7 +118,10 @@ namespace EvmeTia
 			IsCompleted = true;
 		}
 	}
+}
 
+namespace BackOfficeSDK
+{
 	class ErrorData
 	{
 		public int code;

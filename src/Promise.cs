@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System;
 
-namespace EvmeTia
+namespace BackOfficeSDK
 {
     /// <summary>
     /// One-shot promise. Handlers added before Resolve run once when it resolves, and handlers
     /// added after it run at once with the stored result.
     /// </summary>
-    internal class Promise<T>
+    internal class Promise<T> : IPromise<T>
     {
         private bool isResolved = false;
         private T result;
@@ -30,6 +30,11 @@ namespace EvmeTia
                 // added.
                 resolveHandlers += onResolved;
             }
+        }
+
+        public void Done(Action onResolved)
+        {
+            Done(result => onResolved());
         }
 
         public void Resolve(T result)
@@ -54,5 +59,41 @@ namespace EvmeTia
             resolveHandlers = null;
         }
 
+    }
+}
+
+namespace BackOfficeSDK
+{
+    /// <summary>
+    /// A result that comes later; Done handlers run once it is there.
+    /// </summary>
+    public interface IPromise<T>
+    {
+        void Done(Action<T> onResolved);
+
+        void Done(Action onResolved);
+    }
+
+    public interface IPromise
+    {
+        void Done(Action onResolved);
+    }
+
+    /// <summary>
+    /// One-shot promise without a result.
+    /// </summary>
+    internal class Promise : IPromise
+    {
+        private readonly Promise<bool> _promise = new Promise<bool>();
+
+        public void Done(Action onResolved)
+        {
+            _promise.Done(onResolved);
+        }
+
+        public void Resolve()
+        {
+            _promise.Resolve(true);
+        }
     }
 }

@@ -1,0 +1,6 @@
+namespace BackOfficeSDK
+{
+    internal class LoadingScreenWindow : BaseWindow
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Apple sign-in plugin (AppleAuth): the real-user status enum of an Apple ID credential.
+namespace AppleAuth.Enums
+{
+    public enum RealUserStatus
+    {
+        Unsupported = 0,
+        Unknown = 1,
+        LikelyReal = 2
+    }
+}
