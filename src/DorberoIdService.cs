@@ -55,17 +55,18 @@ namespace BackOfficeSDK
                     return;
                 }
 
-                if (response.data.isRegistered && response.data.cached && Account != null && Account.IsRegistered)
+                if (!response.data.isRegistered)
                 {
-                    UpdateToken(response.data.token);
+                    UpdateGuestAccount(response.data.id, response.data.token);
                 }
-                else if (response.data.isRegistered)
+                else if (response.data.cached)
                 {
-                    UpdateRegisteredAccount(response.data);
+                    // The saved account is still the server's; only its token may be new.
+                    UpdateToken(response.data.token);
                 }
                 else
                 {
-                    UpdateGuestAccount(response.data.id, response.data.token);
+                    UpdateRegisteredAccount(response.data);
                 }
 
                 IsInitialized = true;

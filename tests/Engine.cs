@@ -66,6 +66,22 @@ namespace BackOfficeSDK.Tests
             UnityHost.Reset();
         }
 
+        /// <summary>
+        /// A device whose player signed in by email in an earlier launch; this launch's Init has
+        /// restored that account.
+        /// </summary>
+        public static Account RegisteredLaunch(string email, short applicationId = 1)
+        {
+            NewDevice();
+            DorberoIdService service = new DorberoIdService(new DorberoIdFactory(), applicationId, false);
+            ServerResponse<AuthResponseData> auth = Await(service.Server.Auth(email, null, null).Send());
+            uint code = uint.Parse(Server.LastCode(email));
+            service.UpdateRegisteredAccount(Await(service.Server.SubmitCode(auth.data.requestId, code).Send()).data);
+
+            Restart();
+            return Await(DorberoId.Init(applicationId, false));
+        }
+
         public static void RunUntil(Func<bool> done, double seconds = 10)
         {
             Stopwatch stopwatch = Stopwatch.StartNew();

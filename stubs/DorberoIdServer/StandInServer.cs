@@ -161,7 +161,7 @@ namespace DorberoIdServer
                 }
                 catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
                 {
-                    Console.WriteLine("DIAG accept: " + e.GetType().Name + " " + e.Message + " listening=" + _listener.IsListening);
+                    // Stop() or Close() ends the wait for the next request.
                     return;
                 }
                 ThreadPool.QueueUserWorkItem(_ => Handle(context));
@@ -301,6 +301,12 @@ namespace DorberoIdServer
             {
                 user = _store.GuestOfDevice(Str(req, "id"));
                 token = _store.NewToken(user);
+            }
+            else if (!Bool(req, "f"))
+            {
+                // A session the SDK already holds gets the cached answer unless forced.
+                user.UseApp(app);
+                return new JObject { ["id"] = user.Id, ["tk"] = token, ["c"] = true, ["on"] = user.Email != null };
             }
             user.UseApp(app);
             JObject answer = Profile(user, token, app);

@@ -540,20 +540,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The direct child with that name ("a/b" walks down), or null.
+        /// The direct child with that name, or null.
         /// </summary>
         public Transform Find(string name)
         {
-            Transform current = this;
-            foreach (string part in name.Split('/'))
-            {
-                current = Array.Find(current.Children(), child => child.name == part);
-                if (current == null)
-                {
-                    return null;
-                }
-            }
-            return current;
+            return Array.Find(Children(), child => child.name == name);
         }
 
         public IEnumerator<Transform> GetEnumerator()

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Networking): UnityWebRequest and its handlers, doing real HTTP with HttpClient.
+// Stand-in for the Unity engine (UnityEngine): UnityWebRequest and its handlers (UnityEngine.Networking), doing real HTTP with HttpClient.
 using System;
 using System.Collections.Generic;
 using System.Net;

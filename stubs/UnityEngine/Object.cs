@@ -30,22 +30,13 @@ namespace UnityEngine
 
         /// <summary>
         /// Clones a GameObject tree (for a component: its whole GameObject, returning the matching
-        /// component of the copy) or a ScriptableObject, then puts the copy in the scene and wakes it.
+        /// component of the copy), then puts the copy in the scene and wakes it, parents first.
         /// </summary>
         public static Object Instantiate(Object original)
         {
             if (original == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-
-            if (original is ScriptableObject asset)
-            {
-                ScriptableObject copy = ScriptableObject.Create(asset.GetType());
-                copy.name = asset.name + "(Clone)";
-                SerializedFields.Copy(asset, copy, new Dictionary<Object, Object>());
-                copy.Wake();
-                return copy;
             }
 
             GameObject source;
@@ -130,9 +121,6 @@ namespace UnityEngine
             }
             else
             {
-                obj.destroying = true;
-                UnityHost.CallMethod(obj, "OnDisable");
-                UnityHost.CallMethod(obj, "OnDestroy");
                 obj.destroyed = true;
             }
         }
@@ -223,14 +211,6 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
-            ScriptableObject instance = Create(type);
-            instance.Wake();
-            return instance;
-        }
-
-        // Makes the instance without running Awake/OnEnable, so loaded data can be filled in first.
-        internal static ScriptableObject Create(Type type)
-        {
             if (type == null)
             {
                 throw new ArgumentNullException(nameof(type));
@@ -240,12 +220,6 @@ namespace UnityEngine
                 throw new ArgumentException("Cannot create a ScriptableObject of type " + type.FullName);
             }
             return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
-
-        internal void Wake()
-        {
-            UnityHost.CallMethod(this, "Awake");
-            UnityHost.CallMethod(this, "OnEnable");
         }
     }
 }

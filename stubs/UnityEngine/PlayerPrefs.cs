@@ -40,15 +40,10 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             lock (UnityHost.Sync)
             {
                 object value;
-                return Values().TryGetValue(key, out value) && value is int number ? number : defaultValue;
+                return Values().TryGetValue(key, out value) && value is int number ? number : 0;
             }
         }
 

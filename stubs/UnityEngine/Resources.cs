@@ -39,10 +39,9 @@ namespace UnityEngine
 
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && File.Exists(filePath + ".asset"))
             {
-                ScriptableObject asset = ScriptableObject.Create(type);
+                ScriptableObject asset = ScriptableObject.CreateInstance(type);
                 asset.name = Path.GetFileName(path);
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(filePath + ".asset"), asset);
-                asset.Wake();
                 return asset;
             }
 
@@ -116,16 +115,20 @@ namespace UnityEngine
             {
                 return found;
             }
+            found = Type.GetType(fullName, false);
             foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                found = assembly.GetType(fullName, false);
                 if (found != null)
                 {
-                    _types[fullName] = found;
-                    return found;
+                    break;
                 }
+                found = assembly.GetType(fullName, false);
             }
-            return null;
+            if (found != null)
+            {
+                _types[fullName] = found;
+            }
+            return found;
         }
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop (frames, coroutines, async operations), the scene list and the host's settings.
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -215,32 +214,26 @@ namespace UnityEngine
             MethodInfo method = _methods.GetOrAdd((target.GetType(), name), key => FindMethod(key.Item1, key.Item2));
             if (method != null)
             {
-                // A lifecycle method written as an IEnumerator (e.g. "IEnumerator Start()") runs as
-                // a coroutine.
-                if (Invoke(method, target, null) is IEnumerator routine && target is MonoBehaviour behaviour)
-                {
-                    behaviour.StartCoroutine(routine);
-                }
+                Invoke(method, target, null);
             }
         }
 
-        internal static object Invoke(MethodInfo method, object target, object[] arguments)
+        internal static void Invoke(MethodInfo method, object target, object[] arguments)
         {
             try
             {
-                return method.Invoke(target, arguments);
+                method.Invoke(target, arguments);
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogError(e.InnerException);
-                return null;
             }
         }
 
         private static MethodInfo FindMethod(Type type, string name)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 MethodInfo method = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
                 if (method != null)
