@@ -56,6 +56,7 @@ namespace BackOfficeSDK.Tests
             SignInHost.AppleAccount = null;
             SignInHost.GoogleAccount = null;
             SignInHost.GooglePlayAccount = null;
+            GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         }
 
         /// <summary>

@@ -61,6 +61,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// True when no coroutine and no async operation is waiting.
+        /// </summary>
+        public static bool IsIdle
+        {
+            get
+            {
+                lock (Sync)
+                {
+                    return Coroutines.Count == 0 && QueuedCoroutines.Count == 0 && Operations.Count == 0;
+                }
+            }
+        }
+
         public static void ClearLog()
         {
             lock (Sync)
