@@ -19,7 +19,7 @@ internal static class Program
     private static int Main(string[] args)
     {
         RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        if (args.Length > 0 && !(Enum.TryParse(args[0], out platform) && Enum.IsDefined(platform)))
+        if (args.Length > 0 && !(Enum.TryParse(args[0], true, out platform) && Enum.IsDefined(platform)))
         {
             Console.Error.WriteLine("usage: Example [" + string.Join("|", Enum.GetNames<RuntimePlatform>()) + "]");
             return 2;
@@ -27,7 +27,10 @@ internal static class Program
         UnityHost.Platform = platform;
         UnityHost.IsEditor = platform.ToString().EndsWith("Editor");
         UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "dorberoid-example");
-        UnityHost.WebOrigin ??= "http://127.0.0.1:5055";
+        if (string.IsNullOrEmpty(UnityHost.WebOrigin))
+        {
+            UnityHost.WebOrigin = "http://127.0.0.1:5055";
+        }
 
         EvmeTia.DorberoId.Init(APP_ID.ToString(CultureInfo.InvariantCulture));
         Account account = null;
@@ -133,7 +136,7 @@ internal static class Program
         var log = UnityHost.Log;
         for (int i = _printedLogLines; i < log.Count; i++)
         {
-            Console.WriteLine("log: " + log[i]);
+            Console.WriteLine("log: " + log[i].Replace("\n", "\n     "));
         }
         _printedLogLines = log.Count;
         foreach (MonoBehaviour window in OpenWindows())
