@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace BackOfficeSDK
 {
     /// <summary>
@@ -114,7 +116,7 @@ namespace BackOfficeSDK
         {
             if (Account.internalAccount.links == null)
             {
-                Account.internalAccount.links = new System.Collections.Generic.List<UserServiceData>();
+                Account.internalAccount.links = new List<UserServiceData>();
             }
 
             Account.internalAccount.links.Add(service);
