@@ -36,12 +36,9 @@ namespace BackOfficeSDK
 
         public IPromise<ICanvasWindow> LoadCanvas()
         {
-            Promise<ICanvasWindow> promise = new Promise<ICanvasWindow>();
-            LoadWindow<ICanvasWindow>(CANVAS_KEY).Done(canvas =>
-            {
-                Canvas = canvas;
-                promise.Resolve(canvas);
-            });
+            // Handlers run in the order they were added, so Canvas is set before the caller's.
+            IPromise<ICanvasWindow> promise = LoadWindow<ICanvasWindow>(CANVAS_KEY);
+            promise.Done(canvas => Canvas = canvas);
             return promise;
         }
 

@@ -15,19 +15,13 @@ namespace BackOfficeSDK.Tests
             Assert.False(guest.IsRegistered);
             Assert.NotNull(guest.Token);
 
-            // The player signs in by email in this launch.
-            DorberoIdService service = new DorberoIdService(new DorberoIdFactory(), APP_ID, false);
-            ServerResponse<AuthResponseData> auth = Engine.Await(service.Server.Auth("init@example.com", null, guest.Token).Send());
-            uint code = uint.Parse(Engine.Server.LastCode("init@example.com"));
-            ServerResponse<UserResponseData> user = Engine.Await(service.Server.SubmitCode(auth.data.requestId, code).Send());
-            service.UpdateRegisteredAccount(user.data);
-
-            Engine.Restart();
-            Account restored = Engine.Await(DorberoId.Init(APP_ID, false));
+            // Another device whose player signed in by email in an earlier launch.
+            Account restored = Engine.RegisteredLaunch("init@example.com");
 
             Assert.True(restored.IsRegistered);
-            Assert.Equal(user.data.id, restored.Id);
             Assert.NotEqual(guest.Id, restored.Id);
+            Engine.Restart();
+            Assert.Equal(restored.Id, Engine.Await(DorberoId.Init(APP_ID, false)).Id);
         }
 
         [Fact]
