@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -22,7 +23,7 @@ namespace BackOfficeSDK.Tests
         }
 
         [Fact]
-        public void OpenAndDisablePromisesWaitForTheAnimationAndForceCloseDoesNot()
+        public void OpenAndCloseWaitForTheirClipsAndForceCloseDoesNot()
         {
             Engine.NewDevice();
             UnityHost.ScreenWidth = 720;
@@ -33,18 +34,34 @@ namespace BackOfficeSDK.Tests
             Assert.Same(window, Engine.Await(windows.LoadWindow<IErrorWindow>("ErrorWindow")));
             Assert.NotNull(GameObject.Find("UICanvas Portrait(Clone)"));
 
+            // Each clip lasts 0.1 s.
+            Stopwatch clock = Stopwatch.StartNew();
             bool opened = false;
             window.Open();
             window.GetOpenAnimationPromise().Done(() => opened = true);
+            Engine.RunFrames(3);
             Assert.False(opened);
             Engine.RunUntil(() => opened);
+            Assert.True(clock.Elapsed.TotalSeconds >= 0.099);
 
+            // An open waits for the running close clip, then plays its own.
+            clock.Restart();
+            bool reopened = false;
+            window.Close();
+            window.Open();
+            window.GetOpenAnimationPromise().Done(() => reopened = true);
+            Engine.RunUntil(() => reopened);
+            Assert.True(clock.Elapsed.TotalSeconds >= 0.199);
+
+            // A close waits for the open clip, then for the close clip.
+            clock.Restart();
             bool disabled = false;
+            window.Open();
             window.Close();
             window.GetDisablePromise().Done(() => disabled = true);
-            Assert.False(disabled);
             Assert.True(Game.IsOpen<ErrorWindow>());
             Engine.RunUntil(() => disabled);
+            Assert.True(clock.Elapsed.TotalSeconds >= 0.199);
             Assert.False(Game.IsOpen<ErrorWindow>());
 
             bool forced = false;

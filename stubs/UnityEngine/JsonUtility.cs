@@ -83,8 +83,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Objects are made of their serialized fields only. Fields holding engine objects are left
-        /// out: their JSON form (an instance id) means nothing outside the engine.
+        /// Objects are made of their serialized fields only. Fields holding scene objects (GameObjects
+        /// and components) are left out: their JSON form (an instance id) means nothing outside the
+        /// engine. An asset such as an AnimationClip is the JSON of its own fields.
         /// </summary>
         private sealed class FieldsResolver : DefaultContractResolver
         {
@@ -93,7 +94,7 @@ namespace UnityEngine
                 var members = new List<MemberInfo>();
                 foreach (FieldInfo field in SerializedFields.Of(objectType))
                 {
-                    if (!SerializedFields.HoldsEngineObjects(field.FieldType))
+                    if (!SerializedFields.HoldsSceneObjects(field.FieldType))
                     {
                         members.Add(field);
                     }
@@ -172,7 +173,7 @@ namespace UnityEngine
             return type.IsDefined(typeof(SerializableAttribute), false);
         }
 
-        internal static bool HoldsEngineObjects(Type type)
+        internal static bool HoldsSceneObjects(Type type)
         {
             if (type.IsArray)
             {
@@ -182,7 +183,7 @@ namespace UnityEngine
             {
                 type = type.GetGenericArguments()[0];
             }
-            return typeof(Object).IsAssignableFrom(type);
+            return typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type);
         }
 
         /// <summary>

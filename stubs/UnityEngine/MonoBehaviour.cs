@@ -146,40 +146,65 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Plays clips by name. The stand-in has no art, so there are no clips and nothing ever plays.
+    /// Plays clips by name, each for its length in the engine's time. The clips are the ones the
+    /// prefab gives in m_Animations.
     /// </summary>
     public class Animation : Behaviour
     {
-        private readonly Dictionary<string, AnimationClip> _clips = new Dictionary<string, AnimationClip>();
-        private readonly List<string> _playing = new List<string>();
+        [SerializeField]
+        private AnimationClip[] m_Animations = new AnimationClip[0];
+
+        // The playing clip first, then the queued ones; the first started at _startTime.
+        private readonly List<AnimationClip> _playing = new List<AnimationClip>();
+        private double _startTime;
 
         public bool Play(string name)
         {
-            if (GetClip(name) == null)
+            AnimationClip clip = GetClip(name);
+            if (clip == null)
             {
                 return false;
             }
             _playing.Clear();
-            _playing.Add(name);
+            _playing.Add(clip);
+            _startTime = UnityHost.Now;
             return true;
         }
 
+        /// <summary>
+        /// Plays the clip once the ones playing or queued now have ended.
+        /// </summary>
         public void PlayQueued(string name)
         {
-            if (GetClip(name) != null)
+            AnimationClip clip = GetClip(name);
+            if (clip == null)
             {
-                _playing.Add(name);
+                return;
             }
+            if (!isPlaying)
+            {
+                _startTime = UnityHost.Now;
+            }
+            _playing.Add(clip);
         }
 
         public bool IsPlaying(string name)
         {
-            return _playing.Contains(name);
+            return isPlaying && _playing[0].name == name;
         }
 
         public bool isPlaying
         {
-            get { return _playing.Count > 0; }
+            get
+            {
+                // Drops the clips whose time is over; each next one started when the one before ended.
+                while (_playing.Count > 0 && UnityHost.Now >= _startTime + _playing[0].length)
+                {
+                    _startTime += _playing[0].length;
+                    _playing.RemoveAt(0);
+                }
+                return _playing.Count > 0;
+            }
         }
 
         public void Stop()
@@ -189,13 +214,31 @@ namespace UnityEngine
 
         public AnimationClip GetClip(string name)
         {
-            AnimationClip clip;
-            return name != null && _clips.TryGetValue(name, out clip) ? clip : null;
+            return Array.Find(m_Animations, clip => clip != null && clip.name == name);
         }
     }
 
+    /// <summary>
+    /// A clip without its art: a name and a length in seconds.
+    /// </summary>
     public class AnimationClip : Object
     {
+        [SerializeField]
+        private string m_Name;
+
+        [SerializeField]
+        private float m_Length;
+
+        public override string name
+        {
+            get { return m_Name; }
+            set { m_Name = value; }
+        }
+
+        public float length
+        {
+            get { return m_Length; }
+        }
     }
 }
 
