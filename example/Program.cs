@@ -36,8 +36,12 @@ internal static class Program
         Account account = null;
         DorberoId.Init(APP_ID, false).Done(result => account = result);
         RunUntilIdle();
-        Console.WriteLine(account == null ? "account: none (server not reached)" : "account: id=" + account.Id + " registered=" + account.IsRegistered);
+        Console.WriteLine(account == null ? "account: none (server not reached), so no overlay" : "account: id=" + account.Id + " registered=" + account.IsRegistered);
         PrintState();
+        if (account == null)
+        {
+            return 0;
+        }
 
         DorberoId.ShowOverlay(new Listener());
         RunUntilIdle();

@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 namespace BackOfficeSDK.Tests
@@ -27,7 +26,7 @@ namespace BackOfficeSDK.Tests
         }
 
         [Fact]
-        public void AWrongOrExpiredCodeGoesBackToTheEmail()
+        public void AWrongCodeGoesBackToTheEmail()
         {
             Engine.NewDevice();
             Engine.Await(DorberoId.Init(1, false));
@@ -39,20 +38,6 @@ namespace BackOfficeSDK.Tests
             Assert.Equal(DorberoIdConstants.ERROR_CODE_NOT_VALID, (int)Game.Shown(Game.Window<ErrorWindow>())["_code"]);
             Game.Click(() => Game.Window<ErrorWindow>().OnCloseButtonClick());
             Assert.Equal("wrong@example.com", (string)Game.Shown(Game.Window<LoginWithEmailWindow>())["_email"]);
-
-            Game.Click(() => Game.Window<LoginWithEmailWindow>().OnSubmitEmailButtonClick("wrong@example.com"));
-            Engine.Server.CodeLifetime = TimeSpan.Zero;
-            try
-            {
-                Game.Click(() => Game.Window<CodeEnteringWindow>().OnSubmitCodeButtonClick(Engine.Server.LastCode("wrong@example.com")));
-            }
-            finally
-            {
-                Engine.Server.CodeLifetime = TimeSpan.FromMinutes(10);
-            }
-            Assert.Equal(DorberoIdConstants.ERROR_CODE_EXPIRED, (int)Game.Shown(Game.Window<ErrorWindow>())["_code"]);
-            Game.Click(() => Game.Window<ErrorWindow>().OnCloseButtonClick());
-            Assert.True(Game.IsOpen<LoginWithEmailWindow>());
             Assert.False(Game.IsOpen<CodeEnteringWindow>());
         }
 

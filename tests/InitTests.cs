@@ -19,7 +19,7 @@ namespace BackOfficeSDK.Tests
             Account restored = Engine.RegisteredLaunch("init@example.com");
 
             Assert.True(restored.IsRegistered);
-            Assert.NotEqual(guest.Id, restored.Id);
+            Assert.Equal("init@example.com", restored.internalAccount.email);
             Engine.Restart();
             Assert.Equal(restored.Id, Engine.Await(DorberoId.Init(APP_ID, false)).Id);
         }

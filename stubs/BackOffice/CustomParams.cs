@@ -26,10 +26,5 @@ namespace BackOfficeSDK
         {
             MapLong[key] = value;
         }
-
-        public void PutDouble(string key, double value)
-        {
-            MapDouble[key] = value;
-        }
     }
 }

@@ -38,13 +38,15 @@ namespace DorberoIdServer
         private const string GAME_CENTER = "gamecenter";
         private const string GOOGLE_PLAY = "googleplay";
 
+        // How long a mailed code stays usable.
+        private static readonly TimeSpan CodeLifetime = TimeSpan.FromMinutes(10);
+
         private readonly object _lock = new object();
         private readonly HttpListener _listener;
         private readonly List<AppInfo> _apps;
         private Thread _acceptThread;
         private bool _started;
         private bool _disposed;
-        private TimeSpan _codeLifetime = TimeSpan.FromMinutes(10);
 
         private readonly AccountStore _store = new AccountStore();
         private readonly Dictionary<string, CodeRequest> _codeRequests = new Dictionary<string, CodeRequest>();
@@ -64,27 +66,6 @@ namespace DorberoIdServer
         /// "http://127.0.0.1:{port}", without a trailing slash.
         /// </summary>
         public string Origin { get; }
-
-        /// <summary>
-        /// How long a mailed code stays usable; read when the code is submitted.
-        /// </summary>
-        public TimeSpan CodeLifetime
-        {
-            get
-            {
-                lock (_lock)
-                {
-                    return _codeLifetime;
-                }
-            }
-            set
-            {
-                lock (_lock)
-                {
-                    _codeLifetime = value;
-                }
-            }
-        }
 
         public void Start()
         {
@@ -345,7 +326,7 @@ namespace DorberoIdServer
             {
                 throw new ApiException(ERROR_REQUEST_EXPIRED, "unknown request id");
             }
-            if (DateTime.UtcNow - request.Created >= _codeLifetime)
+            if (DateTime.UtcNow - request.Created >= CodeLifetime)
             {
                 throw new ApiException(ERROR_CODE_EXPIRED, "the code has expired");
             }

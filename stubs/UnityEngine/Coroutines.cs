@@ -24,14 +24,6 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The coroutine waits while keepWaiting is true (checked once a frame).
-    /// </summary>
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
-
-    /// <summary>
     /// A running coroutine: a stack of routines (a yielded IEnumerator runs nested on top) and what
     /// the top one waits for.
     /// </summary>
@@ -47,31 +39,10 @@ namespace UnityEngine
 
         private volatile bool _finished;
 
-        // Coroutines that yielded this one: they go on as soon as it ends, in the same frame.
-        private readonly List<Coroutine> _waiters = new List<Coroutine>();
-
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
             _routines.Push(routine);
-        }
-
-        private void ResumeWaiters()
-        {
-            Coroutine[] waiters;
-            lock (UnityHost.Sync)
-            {
-                waiters = _waiters.ToArray();
-                _waiters.Clear();
-            }
-            foreach (Coroutine waiter in waiters)
-            {
-                if (!waiter._finished && ReferenceEquals(waiter._waitingFor, this))
-                {
-                    waiter._waitingFor = null;
-                    waiter.Advance();
-                }
-            }
         }
 
         internal bool Finished
@@ -93,23 +64,6 @@ namespace UnityEngine
             if (_waitingFor is AsyncOperation operation)
             {
                 return operation.isDone;
-            }
-            if (_waitingFor is Coroutine other)
-            {
-                return other.Finished;
-            }
-            if (_waitingFor is CustomYieldInstruction custom)
-            {
-                try
-                {
-                    return !custom.keepWaiting;
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError(e);
-                    _finished = true;
-                    return false;
-                }
             }
             // null, WaitForEndOfFrame or any other value: the next frame.
             return true;
@@ -151,7 +105,6 @@ namespace UnityEngine
                     if (_routines.Count == 0)
                     {
                         _finished = true;
-                        ResumeWaiters();
                         return;
                     }
                     continue;
@@ -165,13 +118,6 @@ namespace UnityEngine
                 }
                 _waitingFor = current;
                 ResumeFrame = UnityHost.FrameCount + 1;
-                if (current is Coroutine awaited && !awaited.Finished)
-                {
-                    lock (UnityHost.Sync)
-                    {
-                        awaited._waiters.Add(this);
-                    }
-                }
                 if (current is WaitForSeconds wait)
                 {
                     _resumeTime = UnityHost.Now + wait.seconds;

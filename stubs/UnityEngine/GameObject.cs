@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject, Component and Transform (the scene tree, components, activation).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -162,22 +161,6 @@ namespace UnityEngine
         /// <summary>
         /// Self first, then the children depth-first; only active GameObjects count.
         /// </summary>
-        public T GetComponentInChildren<T>()
-        {
-            foreach (GameObject gameObject in Subtree())
-            {
-                if (gameObject.activeInHierarchy)
-                {
-                    T found = gameObject.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default(T);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
@@ -413,55 +396,13 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObjectValue.GetComponentInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObjectValue.GetComponentsInChildren<T>();
-        }
-
         // Runs Awake/OnEnable/OnDisable as the object's state asks; only behaviours have any.
         internal virtual void RefreshActivation()
         {
         }
-
-        internal void DestroyComponent()
-        {
-            destroying = true;
-            var behaviour = this as MonoBehaviour;
-            if (behaviour != null)
-            {
-                behaviour.StopAllCoroutines();
-                behaviour.Disable();
-                if (behaviour.awoken)
-                {
-                    UnityHost.CallMethod(behaviour, "OnDestroy");
-                }
-            }
-            lock (UnityHost.Sync)
-            {
-                if (gameObjectValue != null)
-                {
-                    gameObjectValue.components.Remove(this);
-                }
-                if (behaviour != null)
-                {
-                    UnityHost.Behaviours.Remove(behaviour);
-                }
-                destroyed = true;
-            }
-        }
     }
 
-    public class Transform : Component, IEnumerable<Transform>
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform _parent;
@@ -473,7 +414,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         public void SetParent(Transform parent)
@@ -526,35 +466,12 @@ namespace UnityEngine
             }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            lock (UnityHost.Sync)
-            {
-                return children[index];
-            }
-        }
-
         /// <summary>
         /// The direct child with that name, or null.
         /// </summary>
         public Transform Find(string name)
         {
             return Array.Find(Children(), child => child.name == name);
-        }
-
-        public IEnumerator<Transform> GetEnumerator()
-        {
-            return ((IEnumerable<Transform>)Children()).GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 }

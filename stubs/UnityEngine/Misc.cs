@@ -65,13 +65,7 @@ namespace UnityEngine
 
     public interface ILogger
     {
-        bool logEnabled { get; set; }
-
-        void Log(object message);
-
         void Log(string tag, object message);
-
-        void LogWarning(string tag, object message);
 
         void LogError(string tag, object message);
     }
@@ -113,11 +107,6 @@ namespace UnityEngine
             Log(string.Format(format, args));
         }
 
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
         public static void LogErrorFormat(string format, params object[] args)
         {
             LogError(string.Format(format, args));
@@ -125,27 +114,9 @@ namespace UnityEngine
 
         private sealed class UnityLogger : ILogger
         {
-            private volatile bool _enabled = true;
-
-            public bool logEnabled
-            {
-                get { return _enabled; }
-                set { _enabled = value; }
-            }
-
-            public void Log(object message)
-            {
-                Write("Log", message);
-            }
-
             public void Log(string tag, object message)
             {
                 Write("Log", tag + ": " + Text(message));
-            }
-
-            public void LogWarning(string tag, object message)
-            {
-                Write("Warning", tag + ": " + Text(message));
             }
 
             public void LogError(string tag, object message)
@@ -155,10 +126,7 @@ namespace UnityEngine
 
             internal void Write(string kind, object message)
             {
-                if (_enabled)
-                {
-                    UnityHost.WriteLog(kind + ": " + Text(message));
-                }
+                UnityHost.WriteLog(kind + ": " + Text(message));
             }
 
             private static string Text(object message)
@@ -196,14 +164,6 @@ namespace UnityEngine
             {
                 get { return UnityHost.SocialUserId; }
             }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                if (callback != null)
-                {
-                    callback(authenticated);
-                }
-            }
         }
     }
 
@@ -238,7 +198,5 @@ namespace UnityEngine.SocialPlatforms
         string userName { get; }
 
         string id { get; }
-
-        void Authenticate(Action<bool> callback);
     }
 }

@@ -115,14 +115,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.Owner == this)
-            {
-                routine.Finished = true;
-            }
-        }
-
         public void StopAllCoroutines()
         {
             lock (UnityHost.Sync)

@@ -60,8 +60,6 @@ namespace UnityEngine.Networking
         /// </summary>
         public int timeout { get; set; }
 
-        public bool isDone { get; private set; }
-
         public bool isNetworkError { get; private set; }
 
         public bool isHttpError
@@ -256,7 +254,6 @@ namespace UnityEngine.Networking
                 {
                     downloadHandler.Receive(_resultData ?? Array.Empty<byte>());
                 }
-                isDone = true;
             }
         }
     }
@@ -321,11 +318,6 @@ namespace UnityEngine.Networking
         /// <summary>
         /// The body decoded as UTF-8.
         /// </summary>
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(_data); }
-        }
-
         internal void Receive(byte[] bytes)
         {
             _data = bytes;

@@ -29,8 +29,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Clones a GameObject tree (for a component: its whole GameObject, returning the matching
-        /// component of the copy), then puts the copy in the scene and wakes it, parents first.
+        /// Clones a GameObject tree, then puts the copy in the scene and wakes it, parents first.
         /// </summary>
         public static Object Instantiate(Object original)
         {
@@ -39,16 +38,8 @@ namespace UnityEngine
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
 
-            GameObject source;
-            if (original is GameObject gameObject)
-            {
-                source = gameObject;
-            }
-            else if (original is Component component && component.gameObject != null)
-            {
-                source = component.gameObject;
-            }
-            else
+            var source = original as GameObject;
+            if (source == null)
             {
                 throw new ArgumentException("Cannot instantiate an object of type " + original.GetType().FullName);
             }
@@ -64,7 +55,7 @@ namespace UnityEngine
                 }
             }
             root.EnterScene();
-            return map[original];
+            return root;
         }
 
         private static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
@@ -98,30 +89,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys at once (OnDisable, OnDestroy); from then on the object equals null.
+        /// Destroys a GameObject and all below it at once (OnDisable, OnDestroy); from then on they
+        /// equal null.
         /// </summary>
         public static void Destroy(Object obj)
         {
-            if (obj == null || obj.destroying)
-            {
-                return;
-            }
-
-            if (obj is GameObject gameObject)
+            if (obj != null && !obj.destroying && obj is GameObject gameObject)
             {
                 gameObject.DestroyTree();
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed.");
-            }
-            else if (obj is Component component)
-            {
-                component.DestroyComponent();
-            }
-            else
-            {
-                obj.destroyed = true;
             }
         }
 
@@ -200,15 +175,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A data asset: made with CreateInstance or loaded from a Resources ".asset" file.
+    /// A data asset, loaded from a Resources ".asset" file.
     /// </summary>
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             if (type == null)

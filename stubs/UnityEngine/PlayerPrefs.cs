@@ -8,15 +8,15 @@ using Newtonsoft.Json.Linq;
 namespace UnityEngine
 {
     /// <summary>
-    /// Strings and ints by key. Every change is written to the file at once, so a later launch
+    /// Strings by key. Every change is written to the file at once, so a later launch
     /// (or a UnityHost.Reset) reads it back.
     /// </summary>
     public static class PlayerPrefs
     {
         private const string FILE_NAME = "PlayerPrefs.json";
 
-        // Values are string or int; null until first use, and again after Reset.
-        private static Dictionary<string, object> _values;
+        // Null until first use, and again after Reset.
+        private static Dictionary<string, string> _values;
         private static string _loadedFrom;
 
         public static string GetString(string key)
@@ -28,28 +28,22 @@ namespace UnityEngine
         {
             lock (UnityHost.Sync)
             {
-                object value;
-                return Values().TryGetValue(key, out value) && value is string text ? text : defaultValue;
+                string value;
+                return Values().TryGetValue(key, out value) ? value : defaultValue;
             }
         }
 
         public static void SetString(string key, string value)
         {
-            Set(key, value ?? "");
-        }
-
-        public static int GetInt(string key)
-        {
+            if (key == null)
+            {
+                throw new ArgumentNullException(nameof(key));
+            }
             lock (UnityHost.Sync)
             {
-                object value;
-                return Values().TryGetValue(key, out value) && value is int number ? number : 0;
+                Values()[key] = value ?? "";
+                Write();
             }
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            Set(key, value);
         }
 
         public static bool HasKey(string key)
@@ -71,15 +65,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            lock (UnityHost.Sync)
-            {
-                Values().Clear();
-                Write();
-            }
-        }
-
         public static void Save()
         {
             lock (UnityHost.Sync)
@@ -95,26 +80,13 @@ namespace UnityEngine
             _loadedFrom = null;
         }
 
-        private static void Set(string key, object value)
-        {
-            if (key == null)
-            {
-                throw new ArgumentNullException(nameof(key));
-            }
-            lock (UnityHost.Sync)
-            {
-                Values()[key] = value;
-                Write();
-            }
-        }
-
         private static string FilePath
         {
             get { return Path.Combine(UnityHost.PersistentDataPath, FILE_NAME); }
         }
 
         // The cached values, read from the file on first use (or when the data path has changed).
-        private static Dictionary<string, object> Values()
+        private static Dictionary<string, string> Values()
         {
             string path = FilePath;
             if (_values != null && _loadedFrom == path)
@@ -122,7 +94,7 @@ namespace UnityEngine
                 return _values;
             }
 
-            _values = new Dictionary<string, object>();
+            _values = new Dictionary<string, string>();
             _loadedFrom = path;
             if (File.Exists(path))
             {
@@ -130,17 +102,13 @@ namespace UnityEngine
                 {
                     foreach (KeyValuePair<string, JToken> pair in JObject.Parse(File.ReadAllText(path)))
                     {
-                        if (pair.Value.Type == JTokenType.Integer)
-                        {
-                            _values[pair.Key] = pair.Value.Value<int>();
-                        }
-                        else if (pair.Value.Type == JTokenType.String)
+                        if (pair.Value.Type == JTokenType.String)
                         {
                             _values[pair.Key] = pair.Value.Value<string>();
                         }
                     }
                 }
-                catch (Exception e) when (e is JsonException || e is IOException || e is OverflowException)
+                catch (Exception e) when (e is JsonException || e is IOException)
                 {
                     Debug.LogWarning("PlayerPrefs: cannot read " + path + ": " + e.Message);
                 }
@@ -153,9 +121,9 @@ namespace UnityEngine
             string path = FilePath;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             var json = new JObject();
-            foreach (KeyValuePair<string, object> pair in _values)
+            foreach (KeyValuePair<string, string> pair in _values)
             {
-                json[pair.Key] = JToken.FromObject(pair.Value);
+                json[pair.Key] = pair.Value;
             }
             string temporary = path + ".tmp";
             File.WriteAllText(temporary, json.ToString(Formatting.Indented));

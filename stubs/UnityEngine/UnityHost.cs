@@ -45,7 +45,6 @@ namespace UnityEngine
         public static string SocialUserId { get; set; }
         public static string SocialUserName { get; set; }
         public static bool IsDebugBuild { get; set; } = true;
-        public static bool EchoLog { get; set; }
 
         /// <summary>
         /// A copy of the Unity log lines so far.
@@ -75,23 +74,11 @@ namespace UnityEngine
             }
         }
 
-        public static void ClearLog()
-        {
-            lock (Sync)
-            {
-                _log.Clear();
-            }
-        }
-
         internal static void WriteLog(string line)
         {
             lock (Sync)
             {
                 _log.Add(line);
-            }
-            if (EchoLog)
-            {
-                Console.Out.WriteLine(line);
             }
         }
 
@@ -207,7 +194,6 @@ namespace UnityEngine
                 Behaviours.Clear();
                 _log.Clear();
                 PlayerPrefs.DropCache();
-                Debug.unityLogger.logEnabled = true;
             }
         }
 

@@ -6,8 +6,6 @@ namespace AppleAuth.Enums
     [Flags]
     public enum LoginOptions
     {
-        None = 0,
-        IncludeFullName = 1 << 0,
         IncludeEmail = 1 << 1
     }
 }

@@ -3,8 +3,6 @@ namespace AppleAuth.Enums
 {
     public enum RealUserStatus
     {
-        Unsupported = 0,
-        Unknown = 1,
         LikelyReal = 2
     }
 }

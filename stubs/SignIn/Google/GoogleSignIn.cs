@@ -63,9 +63,7 @@ namespace Google
                 var user = new GoogleSignInUser
                 {
                     AuthCode = requestAuthCode ? "google-code:" + account : null,
-                    DisplayName = account,
-                    Email = account,
-                    UserId = account
+                    DisplayName = account
                 };
                 future.Complete(user, GoogleSignInStatusCode.Success);
             }

@@ -5,10 +5,7 @@ namespace Google
     {
         SuccessCache = -1,
         Success = 0,
-        ServiceMissing = 1,
         NetworkError = 7,
-        InternalError = 8,
-        Error = 13,
         Canceled = 16
     }
 }

@@ -5,7 +5,5 @@ namespace Google
     {
         public string AuthCode { get; internal set; }
         public string DisplayName { get; internal set; }
-        public string Email { get; internal set; }
-        public string UserId { get; internal set; }
     }
 }

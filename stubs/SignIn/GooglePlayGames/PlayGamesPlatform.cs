@@ -16,7 +16,6 @@ namespace GooglePlayGames
         private static PlayGamesPlatform _instance;
 
         private readonly PlayGamesLocalUser _localUser = new PlayGamesLocalUser();
-        private PlayGamesClientConfiguration _configuration;
 
         private PlayGamesPlatform()
         {
@@ -43,11 +42,10 @@ namespace GooglePlayGames
         }
 
         /// <summary>
-        /// Keeps the configuration; a signed-in player stays signed in.
+        /// Nothing to configure here; a signed-in player stays signed in.
         /// </summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Instance._configuration = configuration;
         }
 
         public static PlayGamesPlatform Activate()
@@ -106,11 +104,6 @@ namespace GooglePlayGames
         }
 
         public string id
-        {
-            get { return _id ?? string.Empty; }
-        }
-
-        public string userName
         {
             get { return _id ?? string.Empty; }
         }

@@ -3,8 +3,6 @@ namespace GooglePlayGames.BasicApi
 {
     public enum SignInInteractivity
     {
-        NoPrompt,
-        CanPromptAlways,
-        CanPromptOnce
+        CanPromptAlways
     }
 }

@@ -4,13 +4,7 @@ namespace GooglePlayGames.BasicApi
     public enum SignInStatus
     {
         Success,
-        UiSignInRequired,
-        DeveloperError,
         NetworkError,
-        InternalError,
-        Canceled,
-        AlreadyInProgress,
-        Failed,
-        NotAuthenticated
+        Canceled
     }
 }
