@@ -22,6 +22,11 @@ namespace BackOfficeSDK
                     _header.BackButtonClickEvent += OnBackButtonClick;
                     _header.QuitButtonClickEvent += OnQuitButtonClick;
 
+                    // The canvas handlers attach with the header ones, so no quit or escape can
+                    // exit the state before the header has loaded.
+                    _overlay.CurrentWindowManager.Canvas.QuitButtonClickEvent += OnQuitButtonClick;
+                    _overlay.CurrentWindowManager.Canvas.EcsapeButtonClickEvent += OnEscapeButtonClick;
+
                     if (IsBackButtonVisible())
                     {
                         _header.ShowBackButton();
@@ -31,11 +36,6 @@ namespace BackOfficeSDK
                         _header.HideBackButton();
                     }
                 });
-
-            // These canvas handlers attach at once, while the header ones wait for the header to
-            // load; a fast exit would find _header null.
-            _overlay.CurrentWindowManager.Canvas.QuitButtonClickEvent += OnQuitButtonClick;
-            _overlay.CurrentWindowManager.Canvas.EcsapeButtonClickEvent += OnEscapeButtonClick;
         }
 
         public override void OnExitState()

@@ -59,7 +59,7 @@ namespace BackOfficeSDK
 
         public string GetSavedEmailToken(string email)
         {
-            return _localData.savedEmails.FirstOrDefault(a => a.email == email).token;
+            return _localData.savedEmails?.FirstOrDefault(a => a.email == email)?.token;
         }
 
         public void AddSavedEmail(string email, string token)

@@ -50,8 +50,10 @@ namespace BackOfficeSDK
                     future.Dispose();
             });
 
-            // The continuation may run off the main thread, so resolution can happen there too.
-            taskCompletionSource.Task.ContinueWith(task => OnAuthenticationFinished(task, promise));
+            // The continuation runs at once on the thread that completes the task source: the
+            // coroutine's, the main thread.
+            taskCompletionSource.Task.ContinueWith(task => OnAuthenticationFinished(task, promise),
+                TaskContinuationOptions.ExecuteSynchronously);
 
             return promise;
         }

@@ -19,8 +19,8 @@ namespace BackOfficeSDK
 
         /// <summary>
         /// The next state enters only after the current one resolves its exit promise, so an exit
-        /// animation finishes before the new windows open. The state is swapped at once, so a
-        /// transition made before that resolves still chains correctly.
+        /// animation finishes before the new windows open. The state is swapped at once, and it
+        /// enters only if no later transition or Stop has replaced it by then.
         /// </summary>
         public void Transition(IOverlayState nextState)
         {
@@ -29,7 +29,13 @@ namespace BackOfficeSDK
 
             _state = nextState;
             _exitPromise
-                .Done(() => _state.OnEnterState(_overlay));
+                .Done(() =>
+                {
+                    if (_state == nextState)
+                    {
+                        nextState.OnEnterState(_overlay);
+                    }
+                });
         }
 
         /// <summary>

@@ -38,5 +38,25 @@ namespace BackOfficeSDK.Tests
             Assert.False(Game.IsOpen<CanvasWindow>());
             Assert.False(Game.IsOpen<HeaderWindow>());
         }
+
+        [Fact]
+        public void EscapeBeforeTheFirstWindowHasLoadedIsIgnored()
+        {
+            Engine.NewDevice();
+            Engine.Await(DorberoId.Init(1, false));
+            Game game = new Game();
+            DorberoId.ShowOverlay(game);
+            Engine.RunUntil(() => Game.IsOpen<LoadingScreenWindow>());
+            Engine.RunUntil(() => !Game.IsOpen<LoadingScreenWindow>());
+            Assert.False(Game.IsOpen<HeaderWindow>());
+
+            Game.Click(() => Object.FindObjectOfType<CanvasWindow>().OnEscapeButtonClick());
+            Assert.False(game.IsClosed);
+            Assert.True(Game.IsOpen<LoginWithEmailWindow>());
+
+            Game.Click(() => Object.FindObjectOfType<CanvasWindow>().OnEscapeButtonClick());
+            Assert.True(game.IsClosed);
+            Assert.False(Game.IsOpen<HeaderWindow>());
+        }
     }
 }

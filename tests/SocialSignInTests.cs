@@ -95,6 +95,20 @@ namespace BackOfficeSDK.Tests
         }
 
         [Fact]
+        public void GoogleSignInAnswersOnTheEnginesThread()
+        {
+            Engine.NewDevice(RuntimePlatform.IPhonePlayer);
+            SignInHost.GoogleAccount = "thread@example.com";
+            IGoogleSignInService google = new GoogleSignInService("web-client");
+
+            int answeredOn = 0;
+            google.Login().Done(() => answeredOn = Environment.CurrentManagedThreadId);
+            Engine.RunUntil(() => answeredOn != 0);
+
+            Assert.Equal(Environment.CurrentManagedThreadId, answeredOn);
+        }
+
+        [Fact]
         public void ManyServicesSplitTheLoginScreen()
         {
             Engine.NewDevice(RuntimePlatform.Android);
