@@ -43,16 +43,16 @@ namespace BackOfficeSDK
             {
                 switch (response.internalClientError.code)
                 {
-                    case 7:
+                    case DorberoIdConstants.ERROR_INVALID_OR_EXPIRED_TOKEN:
                         errorType = LinkServiceResultType.DorberoIdTokenExpired;
                         break;
-                    case 9:
+                    case DorberoIdConstants.ERROR_SERVICE_ACCOUNT_ALREADY_LINKED_TO_ANOTHER_USER:
                         errorType = LinkServiceResultType.ServiceAlreadyLinkedToAnotherUser;
                         break;
-                    case 6:
+                    case DorberoIdConstants.ERROR_FACEBOOK_TOKEN_IS_NOT_VALID:
                         errorType = LinkServiceResultType.FacebookTokenIsNotValid;
                         break;
-                    case 20:
+                    case DorberoIdConstants.ERROR_GOOGLE_TOKEN_IS_NOT_VALID:
                         errorType = LinkServiceResultType.GooglePlayTokenIsNotValid;
                         break;
                     default:
