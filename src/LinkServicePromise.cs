@@ -36,8 +36,8 @@ namespace BackOfficeSDK
                 else
                 {
                     // Если учетная запись не зарегистрирована, то выполним запрос на авторизацию через сервис
-                    IServerRequest<ServiceAuthResponseData> linkRequest = GetAuthRequest();
-                    linkRequest.Send().Done(OnServiceAuthRequestDone);
+                    IServerRequest<ServiceAuthResponseData> authRequest = GetAuthRequest();
+                    authRequest.Send().Done(OnServiceAuthRequestDone);
                 }
             }
             else

@@ -25,10 +25,10 @@ namespace BackOfficeSDK
         public void Transition(IOverlayState nextState)
         {
             _state.OnExitState();
-            IPromise _exitPromise = _state.GetExitPromise();
+            IPromise exitPromise = _state.GetExitPromise();
 
             _state = nextState;
-            _exitPromise
+            exitPromise
                 .Done(() =>
                 {
                     if (_state == nextState)
