@@ -33,8 +33,7 @@ namespace BackOfficeSDK
         {
             if (_overlay.IsAccountSelectionScreenAvailable())
             {
-                IOverlayState state = new AccountSelectionWindowState();
-                _overlay.Transition(state);
+                _overlay.Transition(new AccountSelectionWindowState());
             }
             else
             {
@@ -46,13 +45,11 @@ namespace BackOfficeSDK
         {
             if (_overlay.ShouldLoginScreenBeSplitted())
             {
-                IOverlayState state = new EmailOrFacebookWindowState();
-                _overlay.Transition(state);
+                _overlay.Transition(new EmailOrFacebookWindowState());
             }
             else
             {
-                IOverlayState state = new LoginWithEmailWindowState(null, null);
-                _overlay.Transition(state);
+                _overlay.Transition(new LoginWithEmailWindowState(null, null));
             }
         }
 

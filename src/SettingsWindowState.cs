@@ -62,8 +62,7 @@ namespace BackOfficeSDK
         {
             if (IsBusy) return;
 
-            IOverlayState state = new MainWindowState();
-            _overlay.Transition(state);
+            _overlay.Transition(new MainWindowState());
         }
 
         private void OnLinkServiceButtonClick(string serviceType)

@@ -50,16 +50,14 @@ namespace BackOfficeSDK
         {
             if (IsBusy) return;
 
-            IOverlayState state = new MainWindowState();
-            _overlay.Transition(state);
+            _overlay.Transition(new MainWindowState());
         }
 
         private void OnSwitchAccountButtonClick()
         {
             RememberCurrentAccount();
 
-            IOverlayState state = new AccountSelectionWindowState();
-            _overlay.Transition(state);
+            _overlay.Transition(new AccountSelectionWindowState());
         }
 
         private void RememberCurrentAccount()

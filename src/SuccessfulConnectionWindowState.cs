@@ -34,8 +34,7 @@ namespace BackOfficeSDK
 
         private void OnAcceptButtonClick()
         {
-            IOverlayState state = new MainWindowState();
-            _overlay.Transition(state);
+            _overlay.Transition(new MainWindowState());
         }
 
     }
