@@ -8,21 +8,18 @@ namespace BackOfficeSDK
     {
         public void SendToken(string token)
         {
-            var response = SocialTokenResponse.CreateSuccessfulResponse(token);
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateSuccessfulResponse(token));
         }
 
         public void SendCancelled()
         {
-            var response = SocialTokenResponse.CreateCanceledResponse();
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateCanceledResponse());
         }
 
         public void SendError()
         {
             // Every Facebook error is reported as a network error.
-            var response = SocialTokenResponse.CreateNetworkErrorResponse();
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateNetworkErrorResponse());
         }
     }
 

@@ -7,26 +7,22 @@ namespace BackOfficeSDK
     {
         public void SendToken(string token)
         {
-            var response = SocialTokenResponse.CreateSuccessfulResponse(token);
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateSuccessfulResponse(token));
         }
 
         public void SendNetworkError()
         {
-            var response = SocialTokenResponse.CreateNetworkErrorResponse();
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateNetworkErrorResponse());
         }
 
         public void SendCancelled()
         {
-            var response = SocialTokenResponse.CreateCanceledResponse();
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateCanceledResponse());
         }
 
         public void SendError(int errorCode)
         {
-            var response = SocialTokenResponse.CreateSocialSdkErrorResponse(errorCode);
-            Resolve(response);
+            Resolve(SocialTokenResponse.CreateSocialSdkErrorResponse(errorCode));
         }
 
     }
