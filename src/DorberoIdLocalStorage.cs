@@ -177,8 +177,7 @@ namespace BackOfficeSDK
             {
                 try
                 {
-                    var val = JsonConvert.DeserializeObject<T>(stringValue);
-                    return val;
+                    return JsonConvert.DeserializeObject<T>(stringValue);
                 }
                 catch
                 {

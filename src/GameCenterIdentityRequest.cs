@@ -66,7 +66,7 @@ namespace BackOfficeSDK
             LogSuccess(identityString);
             var gcIdentity = new GCIdentity(identityString);
 
-            var signature = new GameCenterSignature
+            return new GameCenterSignature
             {
                 playerId = gcIdentity.playerId,
                 publicKey = gcIdentity.publicKey,
@@ -74,8 +74,6 @@ namespace BackOfficeSDK
                 salt = gcIdentity.salt,
                 timestamp = (ulong) gcIdentity.timestamp
             };
-
-            return signature;
         }
 
         private void LogSuccess(string identityString)

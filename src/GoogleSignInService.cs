@@ -83,9 +83,7 @@ namespace BackOfficeSDK
             }
             else
             {
-                GoogleSignInUser signInUser = task.Result;
-                var token = signInUser.AuthCode;
-                promise.SendToken(token);
+                promise.SendToken(task.Result.AuthCode);
 
                 // On Android the account is signed out right after the code is taken, so the next
                 // login prompts again.
@@ -135,8 +133,7 @@ namespace BackOfficeSDK
             // Returns only the first inner exception, cast directly to SignInException.
             foreach (var currentException in task.Exception.InnerExceptions)
             {
-                var signInException = (GoogleSignIn.SignInException) currentException;
-                return signInException;
+                return (GoogleSignIn.SignInException) currentException;
             }
 
             return null;
