@@ -8,21 +8,20 @@ namespace BackOfficeSDK
 
         public ResourceMapperLandscape()
         {
-            Dictionary<string, string> viewPathes = new Dictionary<string, string>();
-            viewPathes.Add("Canvas", "Prefabs/UICanvas");
-            viewPathes.Add("Header", "Prefabs/Header/Window - Head");
-            viewPathes.Add("LoadingScreen", "Prefabs/LoadingScreen/Window - LoadingScreen");
-            viewPathes.Add("CodeEntering", "Prefabs/CodeEntering/Window - CodeEntering");
-            viewPathes.Add("ConnectedAccount", "Prefabs/ConnectedAccount/Window - ConnectedAccount");
-            viewPathes.Add("EmailOfFbConnection", "Prefabs/EmailOrFBConnection/Window - EmailOrFBConnection");
-            viewPathes.Add("Settings", "Prefabs/Settings/Window - Settings");
-            viewPathes.Add("LoginWithEmail", "Prefabs/LoginWithEmail/Window - LoginWithEmail");
-            viewPathes.Add("MainWindow", "Prefabs/MainWindow/Window - Main");
-            viewPathes.Add("SignOut", "Prefabs/SignOut/Window - SignOut");
-            viewPathes.Add("SuccessfulConnection", "Prefabs/SuccessfulConnection/Window - SuccessfulConnection");
-            viewPathes.Add("NoConnection", "Prefabs/NoConnection/Window - NoConnection");
-            viewPathes.Add("ErrorWindow", "Prefabs/ErrorWindow/Window - Error");
-            _viewPathes = viewPathes;
+            _viewPathes = new Dictionary<string, string>();
+            _viewPathes.Add("Canvas", "Prefabs/UICanvas");
+            _viewPathes.Add("Header", "Prefabs/Header/Window - Head");
+            _viewPathes.Add("LoadingScreen", "Prefabs/LoadingScreen/Window - LoadingScreen");
+            _viewPathes.Add("CodeEntering", "Prefabs/CodeEntering/Window - CodeEntering");
+            _viewPathes.Add("ConnectedAccount", "Prefabs/ConnectedAccount/Window - ConnectedAccount");
+            _viewPathes.Add("EmailOfFbConnection", "Prefabs/EmailOrFBConnection/Window - EmailOrFBConnection");
+            _viewPathes.Add("Settings", "Prefabs/Settings/Window - Settings");
+            _viewPathes.Add("LoginWithEmail", "Prefabs/LoginWithEmail/Window - LoginWithEmail");
+            _viewPathes.Add("MainWindow", "Prefabs/MainWindow/Window - Main");
+            _viewPathes.Add("SignOut", "Prefabs/SignOut/Window - SignOut");
+            _viewPathes.Add("SuccessfulConnection", "Prefabs/SuccessfulConnection/Window - SuccessfulConnection");
+            _viewPathes.Add("NoConnection", "Prefabs/NoConnection/Window - NoConnection");
+            _viewPathes.Add("ErrorWindow", "Prefabs/ErrorWindow/Window - Error");
         }
 
         public string GetResourcePath(string key)
