@@ -5,7 +5,7 @@ namespace BackOfficeSDK
     /// <summary>
     /// Only fields marked JsonProperty are serialized, under the short names shown.
     /// </summary>
-    [JsonObjectAttribute(MemberSerialization.OptIn)]
+    [JsonObject(MemberSerialization.OptIn)]
     internal class GameCenterCredentials
     {
         [JsonProperty(PropertyName = "name")]

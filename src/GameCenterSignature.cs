@@ -5,7 +5,7 @@ namespace BackOfficeSDK
     /// <summary>
     /// Signature fields passed on for server-side verification, serialized under short key names.
     /// </summary>
-    [JsonObjectAttribute(MemberSerialization.OptIn)]
+    [JsonObject(MemberSerialization.OptIn)]
     internal class GameCenterSignature
     {
         [JsonProperty(PropertyName = "id")]
